@@ -1,0 +1,9 @@
+namespace Elrevia.Delphi {
+
+	// Which part of a property InternalDelphiCodeGenerator.WritePropertyTo writes.
+	public enum PropertyGenKind {
+		PropertyAlone,
+		PropertyGetter,
+		PropertySetter
+	}
+}
