@@ -1629,6 +1629,7 @@ namespace Elrevia.Delphi {
 					char[] text = e.Text.ToCharArray();
 					int curPos = 0;
 
+					OutputLinebreaks();
 					if (ns != null) {
 						foreach (Position pos in ns) {
 							Output.Write(text, curPos, pos.start - curPos);
@@ -1636,7 +1637,6 @@ namespace Elrevia.Delphi {
 							curPos = pos.start + pos.length;
 						}
 					}
-					OutputLinebreaks();
 					Output.Write(text, curPos,  text.Length - curPos);
 					linebreaksNeeded = true;
 				}
