@@ -16,6 +16,7 @@ namespace Elrevia.Delphi.Tests {
 			CodeTypeDeclaration shape = new CodeTypeDeclaration("TShape");
 			ns.Types.Add(shape);
 			circle.BaseTypes.Add("TShape");
+			circle.Members.Add(new CodeMemberField(typeof(int[]), "FSides"));
 			CodeTypeDeclaration color = new CodeTypeDeclaration("TColor");
 			color.IsEnum = true;
 			color.Members.Add(new CodeMemberField(typeof(int), "Red"));
@@ -28,13 +29,14 @@ namespace Elrevia.Delphi.Tests {
 			string unit = Dom.Generate(Dom.Unit(ns));
 			Assert.StartsWith("//---", unit);
 			Assert.Contains("unit Demo.Shapes;" + Environment.NewLine + Environment.NewLine + "interface", unit);
-			Assert.True(unit.IndexOf("TChanged = procedure(name: string) of object;") < unit.IndexOf("TShape = class"));
-			Assert.True(unit.IndexOf("TShape = class") < unit.IndexOf("TCircle = class(TShape)"));
+			Assert.InRange(unit.IndexOf("TChanged = procedure(name: string) of object;"), 0, unit.IndexOf("TShape = class"));
+			Assert.InRange(unit.IndexOf("TShape = class"), 0, unit.IndexOf("TCircle = class(TShape)"));
 			Assert.DoesNotContain("TShape = class;", unit);
+			Assert.InRange(unit.IndexOf("  TIntegerArray = array of Integer;"), 0, unit.IndexOf("    FSides: TIntegerArray;"));
 			Assert.Contains("TColor = (Red, Green);", unit);
 			int implementation = unit.IndexOf("implementation");
-			Assert.True(implementation < unit.IndexOf("procedure TCircle.Grow(factor: Double);" + Environment.NewLine + "begin"));
-			Assert.True(implementation < unit.IndexOf("procedure TCircle.set_Radius(Value: Double);"));
+			Assert.InRange(implementation, 0, unit.IndexOf("procedure TCircle.Grow(factor: Double);" + Environment.NewLine + "begin"));
+			Assert.InRange(implementation, 0, unit.IndexOf("procedure TCircle.set_Radius(Value: Double);"));
 			Assert.EndsWith("end." + Environment.NewLine, unit);
 
 			Assert.Equal("unit Raw; end." + Environment.NewLine, Dom.Generate(new CodeSnippetCompileUnit("unit Raw; end.")));

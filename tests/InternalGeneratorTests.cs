@@ -3,6 +3,7 @@ namespace Elrevia.Delphi.Tests {
 	using System.CodeDom;
 	using System.Collections;
 	using System.IO;
+	using System.Text;
 	using Xunit;
 
 	// Jobs 15 to 21: parts of a unit, written as a designer asks for them.
@@ -15,10 +16,11 @@ namespace Elrevia.Delphi.Tests {
 			ns = Dom.Shapes(out circle);
 		}
 
+		// Through a writer made as a designer makes it (job 22).
 		private static string Write(Action<TextWriter> write) {
-			StringWriter w = new StringWriter();
-			write(w);
-			return w.ToString();
+			StringBuilder text = new StringBuilder();
+			write(new DelphiCodeGeneratorOptions().CreateWriter(text, 0));
+			return text.ToString();
 		}
 
 		[Fact]

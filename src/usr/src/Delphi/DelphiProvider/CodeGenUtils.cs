@@ -12,25 +12,21 @@ namespace Elrevia.Delphi {
 	// namespace's types, imports, string literals and the compiler's command line.
 	internal static class CodeGenUtils {
 
-		private static Hashtable reservedWords;
-		private static Hashtable messages;
+		private static readonly Hashtable reservedWords = CreateWordTable(
+			"and array as asm begin case class const constructor destructor dispinterface div do downto " +
+			"else end except exports file finalization finally for function goto if implementation in " +
+			"inherited initialization inline interface is label library mod nil not object of or out " +
+			"packed procedure program property raise record repeat resourcestring set shl shr string " +
+			"then threadvar to try type unit until uses var while with xor");
 
-		private static Hashtable ReservedWords {
-			get {
-				if (reservedWords == null) {
-					Hashtable words = new Hashtable(StringComparer.OrdinalIgnoreCase);
-					foreach (string word in (
-						"and array as asm begin case class const constructor destructor dispinterface div do downto " +
-						"else end except exports file finalization finally for function goto if implementation in " +
-						"inherited initialization inline interface is label library mod nil not object of or out " +
-						"packed procedure program property raise record repeat resourcestring set shl shr string " +
-						"then threadvar to try type unit until uses var while with xor").Split(' ')) {
-						words[word] = true;
-					}
-					reservedWords = words;
-				}
-				return reservedWords;
+		private static readonly Hashtable messages = CreateMessages();
+
+		private static Hashtable CreateWordTable(string words) {
+			Hashtable table = new Hashtable(StringComparer.OrdinalIgnoreCase);
+			foreach (string word in words.Split(' ')) {
+				table[word] = true;
 			}
+			return table;
 		}
 
 		//
@@ -39,7 +35,7 @@ namespace Elrevia.Delphi {
 		public static string CreateEscapedIdentifier(string name) {
 			string[] parts = name.Split('.');
 			for (int i = 0; i < parts.Length; i++) {
-				if (ReservedWords.Contains(parts[i])) {
+				if (reservedWords.Contains(parts[i])) {
 					parts[i] = "&" + parts[i];
 				}
 			}
@@ -54,14 +50,14 @@ namespace Elrevia.Delphi {
 		}
 
 		public static string CreateValidIdentifier(string name) {
-			if (ReservedWords.Contains(name)) {
+			if (reservedWords.Contains(name)) {
 				return "_" + name;
 			}
 			return name;
 		}
 
 		public static bool IsValidIdentifier(string name) {
-			if (name == null || name.Length == 0 || ReservedWords.Contains(name)) {
+			if (name == null || name.Length == 0 || reservedWords.Contains(name)) {
 				return false;
 			}
 			if (!Char.IsLetter(name[0]) && name[0] != '_') {
@@ -335,14 +331,15 @@ namespace Elrevia.Delphi {
 		}
 
 		public static string GetString(string key) {
-			if (messages == null) {
-				Hashtable table = new Hashtable();
-				table["strCodeGenOutputWriter"] = "The output writer for code generation and the writer supplied don't match and cannot be used.";
-				table["strInvalidElementType"] = "Element type {0} is not supported.";
-				table["strCompilerNotFound"] = "The Delphi compiler was not found at '{0}'.";
-				messages = table;
-			}
 			return (string)messages[key];
+		}
+
+		private static Hashtable CreateMessages() {
+			Hashtable table = new Hashtable();
+			table["strCodeGenOutputWriter"] = "The output writer for code generation and the writer supplied don't match and cannot be used.";
+			table["strInvalidElementType"] = "Element type {0} is not supported.";
+			table["strCompilerNotFound"] = "The Delphi compiler was not found at '{0}'.";
+			return table;
 		}
 
 		public static string GetRuntimeInstallDirectory() {

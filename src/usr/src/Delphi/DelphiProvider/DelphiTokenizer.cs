@@ -32,8 +32,8 @@ namespace Elrevia.Delphi {
 			pdStatic
 		}
 
-		private static Hashtable keywords;
-		private static Hashtable directives;
+		private static readonly Hashtable keywords = CreateKeywords();
+		private static readonly Hashtable directives = CreateDirectives();
 
 		private string text;
 		private TextWriter output;
@@ -49,32 +49,36 @@ namespace Elrevia.Delphi {
 		public DelphiTokenizer(string text, TextWriter output) {
 			this.text = text;
 			this.output = output;
-			if (keywords == null) {
-				Hashtable words = new Hashtable(StringComparer.OrdinalIgnoreCase);
-				words["implementation"] = tkimplementation;
-				words["uses"] = tkuses;
-				words["procedure"] = tkprocedure;
-				words["function"] = tkfunction;
-				words["class"] = tkclass;
-				words["property"] = tkproperty;
-				words["private"] = tkprivate;
-				words["public"] = tkpublic;
-				words["published"] = tkpublished;
-				words["protected"] = tkprotected;
-				words["strict"] = tkstrict;
-				words["var"] = tkvar;
-				words["const"] = tkconst;
-				Hashtable dirs = new Hashtable(StringComparer.OrdinalIgnoreCase);
-				dirs["forward"] = Directives.pdForward;
-				dirs["abstract"] = Directives.pdAbstract;
-				dirs["overload"] = Directives.pdOverload;
-				dirs["virtual"] = Directives.pdVirtual;
-				dirs["override"] = Directives.pdOverride;
-				dirs["reintroduce"] = Directives.pdReintroduce;
-				dirs["static"] = Directives.pdStatic;
-				directives = dirs;
-				keywords = words;
-			}
+		}
+
+		private static Hashtable CreateKeywords() {
+			Hashtable words = new Hashtable(StringComparer.OrdinalIgnoreCase);
+			words["implementation"] = tkimplementation;
+			words["uses"] = tkuses;
+			words["procedure"] = tkprocedure;
+			words["function"] = tkfunction;
+			words["class"] = tkclass;
+			words["property"] = tkproperty;
+			words["private"] = tkprivate;
+			words["public"] = tkpublic;
+			words["published"] = tkpublished;
+			words["protected"] = tkprotected;
+			words["strict"] = tkstrict;
+			words["var"] = tkvar;
+			words["const"] = tkconst;
+			return words;
+		}
+
+		private static Hashtable CreateDirectives() {
+			Hashtable words = new Hashtable(StringComparer.OrdinalIgnoreCase);
+			words["forward"] = Directives.pdForward;
+			words["abstract"] = Directives.pdAbstract;
+			words["overload"] = Directives.pdOverload;
+			words["virtual"] = Directives.pdVirtual;
+			words["override"] = Directives.pdOverride;
+			words["reintroduce"] = Directives.pdReintroduce;
+			words["static"] = Directives.pdStatic;
+			return words;
 		}
 
 		public char Token {
