@@ -190,7 +190,7 @@ namespace Elrevia.Delphi {
 			foreach (CodeTypeDeclaration decl in ordered) {
 				ns.Types.Add(decl);
 			}
-			return FixupTypes(ns);
+			return types;
 		}
 
 		private static void AddAfterBaseTypes(CodeTypeDeclaration decl, string prefix, Hashtable types, Hashtable visited, ArrayList ordered) {

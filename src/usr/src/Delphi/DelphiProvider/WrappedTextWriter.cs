@@ -1,5 +1,4 @@
 namespace Elrevia.Delphi {
-	using System;
 	using System.IO;
 	using System.Text;
 	using System.CodeDom.Compiler;
