@@ -92,6 +92,8 @@ namespace Elrevia.Delphi.Tests {
 				"    on E: System.Exception do" + Environment.NewLine + "      raise;" + Environment.NewLine + "  end;" + Environment.NewLine +
 				"finally" + Environment.NewLine + "  Exclude(Self.Changed, handler);" + Environment.NewLine + "end",
 				Dom.Generate((g, w, o) => g.GenerateCodeFromStatement(guarded, w, o)));
+
+			Assert.Contains("Halt(2);", Dom.Generate((g, w, o) => g.GenerateCodeFromStatement(new CodeSnippetStatement("Halt(2);"), w, o)));
 		}
 
 		[Fact]

@@ -1313,7 +1313,7 @@ namespace Elrevia.Delphi {
 
 		/// <include file='doc\DCGenerator.uex' path='docs/doc[@for="DelphiCodeGenerator.GenerateSnippetStatement"]/*' />
 		private void GenerateSnippetStatement(CodeSnippetStatement e) {
-			if (e.UserData["isLocalDecl"] != null && !(bool)e.UserData["isLocalDecl"]) {
+			if (e.UserData["isLocalDecl"] == null || !(bool)e.UserData["isLocalDecl"]) {
 				Output.WriteLine(e.Value);
 			}
 		}
