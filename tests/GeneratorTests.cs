@@ -83,6 +83,8 @@ namespace Elrevia.Delphi.Tests {
 			Assert.Equal("i := 0;" + Environment.NewLine + "while (i < 3) do" + Environment.NewLine + "begin" + Environment.NewLine +
 				"  Include(Self.Changed, handler);" + Environment.NewLine + "  i := (i + 1);" + Environment.NewLine + "end",
 				Dom.Generate((g, w, o) => g.GenerateCodeFromStatement(loop, w, o)));
+			CodeConditionStatement guardedLoop = new CodeConditionStatement(new CodeVariableReferenceExpression("ready"), loop);
+			Assert.EndsWith("    end;" + Environment.NewLine + "  end", Dom.Generate((g, w, o) => g.GenerateCodeFromStatement(guardedLoop, w, o)));
 
 			CodeTryCatchFinallyStatement guarded = new CodeTryCatchFinallyStatement(
 				new CodeStatement[] { new CodeExpressionStatement(new CodeMethodInvokeExpression(null, "Draw")) },

@@ -103,6 +103,14 @@ namespace Elrevia.Delphi.Tests {
 			CodeAttributeDeclarationCollection attributes = new CodeAttributeDeclarationCollection();
 			attributes.Add(new CodeAttributeDeclaration("TTriangle"));
 			Assert.Equal("TTriangle = class;", Write(w => generator.FindForwardDeclarations(attributes, types, w)).Trim());
+
+			// the searches leave the generator's own options in place
+			DelphiCodeGeneratorOptions tabbed = new DelphiCodeGeneratorOptions();
+			tabbed.IndentString = "\t";
+			InternalDelphiCodeGenerator tabbedGenerator = new InternalDelphiCodeGenerator(tabbed);
+			Write(w => tabbedGenerator.FindForwardDeclarations(circle.Members[1], types, w));
+			Write(w => tabbedGenerator.FindForwardDeclarations(attributes, types, w));
+			Assert.Contains("\t\tprocedure Grow", Write(w => tabbedGenerator.WriteTypeMemberTo(circle, circle.Members[1], w, 2, false, true, "TCircle", false)));
 		}
 	}
 }

@@ -15,6 +15,7 @@ namespace Elrevia.Delphi
     public void FindForwardDeclarations(CodeAttributeDeclarationCollection ac, Hashtable typeList, TextWriter w) {
       bool oldTrailingLF = trailingLF; // Restore trailing LF after run
       bool usedTempOutput = false; // Need to be able to use the CodeGenerator class to do work
+      CodeGeneratorOptions origOptions = options;
       if (output == null) {
         usedTempOutput = true;
         this.options= DefaultOptions;
@@ -29,7 +30,7 @@ namespace Elrevia.Delphi
       finally {
         if (usedTempOutput) {
           output = null;
-          options = null;
+          options = origOptions;
           trailingLF = oldTrailingLF;
         }
       }
@@ -38,6 +39,7 @@ namespace Elrevia.Delphi
     public void FindForwardDeclarations(CodeTypeMember member, Hashtable typeList, TextWriter w) {
       bool oldTrailingLF = trailingLF; // Restore trailing LF after run
       bool usedTempOutput = false; // Need to be able to use the CodeGenerator class to do work
+      CodeGeneratorOptions origOptions = options;
       if (output == null) {
         usedTempOutput =true;
         this.options= DefaultOptions;
@@ -54,7 +56,7 @@ namespace Elrevia.Delphi
       finally {
         if (usedTempOutput) {
           output = null;
-          options = null;
+          options = origOptions;
           trailingLF = oldTrailingLF;
         }
       }

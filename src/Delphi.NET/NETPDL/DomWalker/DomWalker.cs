@@ -138,8 +138,6 @@ namespace Elrevia.Delphi
 				CodeTypeReferenceExpression d = (CodeTypeReferenceExpression) e;
 				WalkDom(d.Type, walker, data);
 			}
-			else
-				walker(e, data);
 		}
 
 		// Statements
@@ -241,7 +239,8 @@ namespace Elrevia.Delphi
 
 		internal static void WalkDom(CodeTypeMember e, WalkDomDelegate walker, object data) 
 		{
-			walker(e, data);
+			if (!(e is CodeTypeDeclaration)) // the type declaration's own overload visits it
+				walker(e, data);
 
 			if (e is CodeMemberEvent)
 			{

@@ -1119,7 +1119,8 @@ namespace Elrevia.Delphi {
 
 		/// <include file='doc\DCGenerator.uex' path='docs/doc[@for="DelphiCodeGenerator.GenerateIterationStatement"]/*' />
 		private void GenerateIterationStatement(CodeIterationStatement e) {
-			if (expectingSingleStatement) {
+			bool singleStatement = expectingSingleStatement; // the body below clears the flag
+			if (singleStatement) {
 				Output.WriteLine("begin");
 				Indent++;
 			}
@@ -1143,7 +1144,7 @@ namespace Elrevia.Delphi {
 				Output.WriteLine(";");
 			}
 			--Indent;
-			if (expectingSingleStatement) {
+			if (singleStatement) {
 				Output.WriteLine("end;");
 				--Indent;
 			}
