@@ -1565,7 +1565,6 @@ namespace Elrevia.Delphi {
 						t.NextToken();
 
 						while (t.Token == DelphiTokenizer.tkid) {
-							string _ = t.TokenIdent;
 							while (t.NextToken() == '.') {
 								if (t.NextToken() != DelphiTokenizer.tkid) {
 									break;
