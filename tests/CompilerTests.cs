@@ -5,7 +5,7 @@ namespace Elrevia.Delphi.Tests {
 	using System.IO;
 	using Xunit;
 
-	// Jobs 12 to 14: DelphiCodeGenerator as an ICodeCompiler, through the dccil.exe stand-in.
+	// DelphiCodeGenerator as an ICodeCompiler, through the dccil.exe stand-in.
 	public class CompilerTests {
 		private ICodeCompiler compiler = new DelphiCodeGenerator();
 		private const string Good = "unit Demo.Good;\ninterface\nimplementation\n{ end. } \nend.\n";

@@ -5,7 +5,7 @@ namespace Elrevia.Delphi.Tests {
 	using System.Collections.Generic;
 	using Xunit;
 
-	// Jobs 1 to 9: DelphiCodeGenerator as an ICodeGenerator, and the rules under them.
+	// DelphiCodeGenerator as an ICodeGenerator, and the rules under them.
 	public class GeneratorTests {
 		private ICodeGenerator generator = new DelphiCodeGenerator();
 

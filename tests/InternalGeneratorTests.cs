@@ -6,7 +6,7 @@ namespace Elrevia.Delphi.Tests {
 	using System.Text;
 	using Xunit;
 
-	// Jobs 15 to 21: parts of a unit, written as a designer asks for them.
+	// Parts of a unit, written as a designer asks for them.
 	public class InternalGeneratorTests {
 		private CodeNamespace ns;
 		private CodeTypeDeclaration circle;
@@ -16,7 +16,7 @@ namespace Elrevia.Delphi.Tests {
 			ns = Dom.Shapes(out circle);
 		}
 
-		// Through a writer made as a designer makes it (job 22).
+		// Through a writer made as a designer makes it.
 		private static string Write(Action<TextWriter> write) {
 			StringBuilder text = new StringBuilder();
 			write(new DelphiCodeGeneratorOptions().CreateWriter(text, 0));

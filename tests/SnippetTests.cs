@@ -3,7 +3,7 @@ namespace Elrevia.Delphi.Tests {
 	using System.CodeDom;
 	using Xunit;
 
-	// Job 10: snippet members and snippet statements, read by the tokenizer.
+	// Snippet members and snippet statements, read by the tokenizer.
 	public class SnippetTests {
 		private static readonly string NL = Environment.NewLine;
 

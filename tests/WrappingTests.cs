@@ -3,7 +3,7 @@ namespace Elrevia.Delphi.Tests {
 	using System.CodeDom;
 	using Xunit;
 
-	// Job 11: long lines break at the generator's marks; job 22's options set the column.
+	// Long lines break at the generator's marks; the options set the column.
 	public class WrappingTests {
 
 		[Fact]
